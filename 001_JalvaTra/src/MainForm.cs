@@ -335,10 +335,10 @@ namespace JalvaTra {
                         }
                     }
 
-                    String httpConfPath = Path.Combine(textBoxInstallDir.Text, @"Apache2.2\conf\httpd.conf");
-                    String phpIniPath = Path.Combine(textBoxInstallDir.Text, @"php5\php.ini");
-                    String mysqlConfPath = Path.Combine(textBoxInstallDir.Text, @"MySQL5\my.ini");
-                    String defsPath = Path.Combine(textBoxInstallDir.Text, @"Shop\includes\defs.php");
+                    String httpConfPath = Path.Combine(textBoxInstallDir.Text, "Apache2.2", "conf", "httpd.conf");
+                    String phpIniPath = Path.Combine(textBoxInstallDir.Text, "php5", "php.ini");
+                    String mysqlConfPath = Path.Combine(textBoxInstallDir.Text, "MySQL5", "my.ini");
+                    String defsPath = Path.Combine(textBoxInstallDir.Text, "Shop", "includes", "defs.php");
 
                     String httpConf = File.ReadAllText(httpConfPath);
                     // Placeholders are replaced as plain text; a file without them is written back
@@ -388,7 +388,7 @@ namespace JalvaTra {
                 try {
                     Object shDesktop1 = "Desktop";
                     WshShell shell1 = new WshShell();
-                    String shortcutPath1 = (String)shell1.SpecialFolders.Item(ref shDesktop1) + @"\ObtaLia Pro - локальная пробная версия.lnk";
+                    String shortcutPath1 = Path.Combine((String)shell1.SpecialFolders.Item(ref shDesktop1), "ObtaLia Pro - локальная пробная версия.lnk");
                     IWshShortcut shortcut1 = (IWshShortcut)shell1.CreateShortcut(shortcutPath1);
                     shortcut1.Description = "Ярлык для ObtaLia Test Manager";
                     shortcut1.TargetPath = Path.Combine(textBoxInstallDir.Text, "Manager.exe");

@@ -253,7 +253,7 @@ namespace Manager
             {
                 try
                 {
-                    string[] lines = File.ReadAllLines("Apache2.2\\conf\\httpd.conf");
+                    string[] lines = File.ReadAllLines(Path.Combine("Apache2.2", "conf", "httpd.conf"));
                     foreach (string line in lines)
                     {
                         string l = line.Trim();
@@ -385,6 +385,9 @@ namespace Manager
                     // GetProcessById is called again on each pass because MainWindowHandle is
                     // cached on a Process object. If the process exits first, the lookup throws
                     // and the catch below reports the failure.
+                    // Under Mono MainWindowHandle is always 0 and user32 is missing: Windows only.
+                    if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                    {
                     do
                     {
                         proc = Process.GetProcessById(proc.Id);
@@ -393,6 +396,7 @@ namespace Manager
 
                     // 0 is SW_HIDE.
                     ShowWindow(proc.MainWindowHandle, 0);
+                    }
 
                     nCMSPID = proc.Id;
                 }
@@ -442,7 +446,7 @@ namespace Manager
                     Process proc = Process.GetProcessById(nApachePID);
                     // The comparison is case-insensitive, and the expected path is built from the
                     // current directory set in the constructor.
-                    if (proc.MainModule.FileName.ToLower() != Path.Combine(Directory.GetCurrentDirectory(), "Apache2.2\\bin\\httpd.exe").ToLower())
+                    if (proc.MainModule.FileName.ToLower() != Path.Combine(Directory.GetCurrentDirectory(), "Apache2.2", "bin", "httpd.exe").ToLower())
                         throw new Exception();
                 }
                 else
@@ -462,7 +466,7 @@ namespace Manager
                 if (nMySQLPID > 0)
                 {
                     Process proc = Process.GetProcessById(nMySQLPID);
-                    if (proc.MainModule.FileName.ToLower() != Path.Combine(Directory.GetCurrentDirectory(), "MySQL5\\bin\\mysqld.exe").ToLower())
+                    if (proc.MainModule.FileName.ToLower() != Path.Combine(Directory.GetCurrentDirectory(), "MySQL5", "bin", "mysqld.exe").ToLower())
                         throw new Exception();
                 }
                 else
@@ -502,7 +506,7 @@ namespace Manager
             {
                 try
                 {
-                    if (p.MainModule.FileName.ToLower() == Path.Combine(Application.StartupPath, "Apache2.2\\bin\\httpd.exe").ToLower())
+                    if (p.MainModule.FileName.ToLower() == Path.Combine(Application.StartupPath, "Apache2.2", "bin", "httpd.exe").ToLower())
                     {
                         p.Kill();
                     }
@@ -517,7 +521,7 @@ namespace Manager
             {
                 try
                 {
-                    if (p.MainModule.FileName.ToLower() == Path.Combine(Application.StartupPath, "MySQL5\\bin\\mysqld.exe").ToLower())
+                    if (p.MainModule.FileName.ToLower() == Path.Combine(Application.StartupPath, "MySQL5", "bin", "mysqld.exe").ToLower())
                     {
                         p.Kill();
                     }
@@ -532,7 +536,7 @@ namespace Manager
             {
                 try
                 {
-                    if (p.MainModule.FileName.ToLower() == Path.Combine(Application.StartupPath, "cms206\\CourierMS.exe").ToLower())
+                    if (p.MainModule.FileName.ToLower() == Path.Combine(Application.StartupPath, "cms206", "CourierMS.exe").ToLower())
                     {
                         p.Kill();
                     }
@@ -593,8 +597,10 @@ namespace Manager
 
 
                 // The script is launched before the message box below. It loops until the user
-                // dismisses the box and the process exits.
-                this.deleteSelf();
+                // dismisses the box and the process exits. The script is for cmd.exe: on other
+                // systems the loop above has already deleted the running executable.
+                if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                    this.deleteSelf();
 
                 MessageBox.Show("Программа успешно удалена", "Удаление", MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
             }
@@ -1017,7 +1023,7 @@ namespace Manager
                             {
                                 try
                                 {
-                                    File.Delete(Path.Combine("Shop\\backups", currentBackupFilename));
+                                    File.Delete(Path.Combine("Shop", "backups", currentBackupFilename));
                                 }
                                 catch { }
                             }

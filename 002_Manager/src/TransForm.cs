@@ -58,7 +58,7 @@ namespace Manager
                 this.Close();
             }
 
-            if ((this.backupFilename.Length == 0) || !File.Exists("Shop\\backups\\" + this.backupFilename))
+            if ((this.backupFilename.Length == 0) || !File.Exists(Path.Combine("Shop", "backups", this.backupFilename)))
             {
                 MessageBox.Show(this, "Не найден файл резервной копии данных локального магазина", "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 this.Close();
@@ -421,7 +421,7 @@ namespace Manager
                 {
                     try
                     {
-                        string filename = "Shop\\backups\\" + this.backupFilename;
+                        string filename = Path.Combine("Shop", "backups", this.backupFilename);
 
                         // Проверка существования резервной копии
                         if (!File.Exists(filename))
@@ -453,7 +453,7 @@ namespace Manager
                         }
 
                         // Переопределение полного имени файла
-                        filename = "Shop\\backups\\" + this.backupFilename;
+                        filename = Path.Combine("Shop", "backups", this.backupFilename);
 
                         // Копирование резервной копии данных магазина
                         ftp.OpenUpload(filename, this.backupFilename, false);

@@ -25,7 +25,9 @@ namespace IWshRuntimeLibrary
         public object Item(ref object index)
         {
             Environment.SpecialFolder folder = (Environment.SpecialFolder)Enum.Parse(typeof(Environment.SpecialFolder), (string)index);
-            return Environment.GetFolderPath(folder, Environment.SpecialFolderOption.Create);
+            string path = Environment.GetFolderPath(folder);
+            Directory.CreateDirectory(path);
+            return path;
         }
     }
 
