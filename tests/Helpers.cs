@@ -63,6 +63,8 @@ namespace Tests
                 if (duringInstall != null)
                     duringInstall(dir);
             }
+            // A successful install closes the form itself just after it re-enables the button.
+            ui.Join(1000);
             if (!closed)
             {
                 Assert.True(started && install.Enabled, "the form is usable again");
@@ -81,6 +83,35 @@ namespace Tests
             WaitGone(dir);
             File.Delete(Path.Combine(dir, "MySQL5\\time"));
             File.Delete(Path.Combine(dir, "settings.xml"));
+        }
+
+        private static string template;
+
+        /// <summary>
+        /// A folder laid out by the installer: one install per run, copied for each test with the
+        /// paths that the installer wrote into the configs pointed at the copy.
+        /// </summary>
+        public static string Installed(string name)
+        {
+            if (template == null)
+            {
+                template = NewDir("template");
+                Install(template);
+            }
+            string dir = NewDir(name);
+            Copy(template, dir);
+            foreach (string conf in new[] { "Apache2.2/conf/httpd.conf", "php5/php.ini", "MySQL5/my.ini" })
+                File.WriteAllText(Path.Combine(dir, conf), File.ReadAllText(Path.Combine(dir, conf)).Replace(template, dir));
+            return dir;
+        }
+
+        private static void Copy(string from, string to)
+        {
+            Directory.CreateDirectory(to);
+            foreach (string file in Directory.GetFiles(from))
+                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+            foreach (string sub in Directory.GetDirectories(from))
+                Copy(sub, Path.Combine(to, Path.GetFileName(sub)));
         }
 
         /// <summary>Sends "Quit" over the manager's pipe, as the installer does, and gives the answer.</summary>

@@ -24,7 +24,9 @@ namespace Tests
                 while ((line = Console.ReadLine()) != null)
                 {
                     string[] command = line.Split(' ');
-                    Form form = Dialogs.Find("MainForm");
+                    Form form;
+                    while ((form = Dialogs.Find("MainForm")) == null)
+                        Thread.Sleep(100);
                     ToolStripMenuItem item = (ToolStripMenuItem)Dialogs.Field(form, command[1]);
                     if (command[0] == "click")
                         form.BeginInvoke((MethodInvoker)item.PerformClick);

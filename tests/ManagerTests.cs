@@ -1,0 +1,132 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace Tests
+{
+    public class ManagerTests
+    {
+        private static string TrialFile(string dir, int daysAgo)
+        {
+            string time = Path.Combine(dir, "MySQL5\\time");
+            File.Create(time).Dispose();
+            File.SetLastWriteTime(time, DateTime.Now.AddDays(-daysAgo));
+            return time;
+        }
+
+        private static void WriteSettings(string dir, string backup, string password)
+        {
+            File.WriteAllText(Path.Combine(dir, "settings.xml"), "<?xml version=\"1.0\" encoding=\"utf-8\"?><Settings><BackupFilename>" + backup + "</BackupFilename><AdminEMail>admin@localhost.ru</AdminEMail><AdminPwd>" + password + "</AdminPwd></Settings>");
+        }
+
+        private static void Kill(ManagerRun run, string name)
+        {
+            foreach (int id in Helpers.ProcessesIn(run.Dir))
+                if (Process.GetProcessById(id).ProcessName == name)
+                    Process.GetProcessById(id).Kill();
+        }
+
+        [Fact]
+        public void FirstStartRunsServersShowsHelpRecordsVersionAndBackupAndExitsFromMenu()
+        {
+            string dir = Helpers.Installed("first");
+            using (ManagerRun run = new ManagerRun(dir))
+            {
+                Assert.True(Helpers.WaitUntil(() => run.Servers().Count == 3), "three servers run");
+                Assert.Equal(new[] { "CourierMS", "httpd", "mysqld" }, run.Servers().OrderBy(n => n, StringComparer.Ordinal));
+                Assert.True(File.Exists(Path.Combine(dir, "MySQL5\\time")));
+                Assert.DoesNotContain(run.Lines, l => l.Contains("Осталось дней"));
+
+                run.WaitFor("dialog HelpForm: Справка");
+                Assert.True(Helpers.WaitUntil(() => Helpers.Setting(dir, "BackupFilename") != null));
+                Assert.Equal("3.2.1", Helpers.Setting(dir, "ShopVersion"));
+                Assert.Equal("admin@localhost.ru", Helpers.Setting(dir, "AdminEMail"));
+                Assert.Equal("admin", Helpers.Setting(dir, "AdminPwd"));
+                Assert.True(File.Exists(Path.Combine(dir, "Shop", "backups", Helpers.Setting(dir, "BackupFilename"))));
+
+                run.Send("click toolStripMenuItemShopVersion");
+                run.WaitFor("dialog MessageBoxForm: Версия ObtaLia Pro: 3.2.1");
+
+                run.Send("click toolStripMenuItemExit");
+                run.WaitFor("exited");
+                Assert.True(Helpers.WaitGone(dir));
+            }
+        }
+
+        [Fact]
+        public void TrialExpiredStartsNothingAndTheLastDaysRemind()
+        {
+            string dir = Helpers.Installed("trial");
+            TrialFile(dir, 40);
+            using (ManagerRun run = new ManagerRun(dir, "истекло=No"))
+            {
+                run.WaitFor("dialog MessageBoxForm: ObtaLia Pro Test Manager: Время использования пробной версии ObtaLia Pro истекло.");
+                run.Send("enabled toolStripMenuItemOpenCustomerArea");
+                run.WaitFor("enabled toolStripMenuItemOpenCustomerArea False");
+                Assert.Empty(run.Servers());
+                Assert.False(run.Has("TransForm"));
+
+                // No server, no version: settings.xml was never written.
+                run.Send("click toolStripMenuItemShopVersion");
+                run.WaitFor("Версия магазина неизвестна.");
+            }
+
+            TrialFile(dir, 26);
+            using (ManagerRun run = new ManagerRun(dir))
+            {
+                run.WaitFor("dialog MessageBoxForm: ObtaLia Test Manager: Осталось дней до окончания пробного периода: 3");
+                Assert.True(Helpers.WaitUntil(() => run.Servers().Count == 3), "three servers run");
+            }
+        }
+
+        [Fact]
+        public void NextStartReplacesTheOldBackupAndAskedCredentialsAreSaved()
+        {
+            string dir = Helpers.Installed("backup");
+            TrialFile(dir, 1);
+            string old = Path.Combine(dir, "Shop", "backups", "backup_old.zip");
+            File.WriteAllText(old, "old");
+            WriteSettings(dir, "backup_old.zip", "admin");
+            using (ManagerRun run = new ManagerRun(dir))
+            {
+                Assert.True(Helpers.WaitUntil(() => Helpers.Setting(dir, "BackupFilename") != "backup_old.zip"));
+                Assert.False(File.Exists(old));
+                Assert.True(File.Exists(Path.Combine(dir, "Shop", "backups", Helpers.Setting(dir, "BackupFilename"))));
+                Assert.False(run.Has("HelpForm"));
+            }
+
+            WriteSettings(dir, "backup_old.zip", "wrong");
+            using (ManagerRun run = new ManagerRun(dir, "AdminDataForm=OK|admin@localhost.ru|admin"))
+            {
+                run.WaitFor("dialog AdminDataForm: Данные администратора");
+                Assert.True(Helpers.WaitUntil(() => Helpers.Setting(dir, "AdminPwd") == "admin"));
+                Assert.Equal("backup_old.zip", Helpers.Setting(dir, "BackupFilename"));
+            }
+        }
+
+        [Fact]
+        public void CheckServersNamesTheServerThatIsDownAndQuitOnThePipeStopsAll()
+        {
+            string dir = Helpers.Installed("check");
+            TrialFile(dir, 1);
+            using (ManagerRun run = new ManagerRun(dir))
+            {
+                Assert.True(Helpers.WaitUntil(() => run.Servers().Count == 3), "three servers run");
+
+                Kill(run, "mysqld");
+                run.Send("click toolStripMenuItemOpenAdminArea");
+                run.WaitFor("dialog MessageBoxForm: : MySQL не запущен.");
+
+                Kill(run, "httpd");
+                run.Send("click toolStripMenuItemOpenCustomerArea");
+                run.WaitFor("dialog MessageBoxForm: : Apache не запущен.");
+
+                Assert.Equal("OK", Helpers.QuitManager());
+                run.WaitFor("exited");
+                Assert.True(Helpers.WaitGone(dir));
+            }
+        }
+    }
+}
