@@ -105,7 +105,7 @@ namespace Tests
             return dir;
         }
 
-        private static void Copy(string from, string to)
+        public static void Copy(string from, string to)
         {
             Directory.CreateDirectory(to);
             foreach (string file in Directory.GetFiles(from))

@@ -5,10 +5,12 @@ using System.Windows.Forms;
 namespace Tests
 {
     /// <summary>
-    /// Copied into an install folder and started there as "mono ManagerHost.exe host [rules]", it runs
+    /// Copied into an install folder and started there as "mono ManagerHost.exe [rules]", it runs
     /// Manager.exe's own entry point, so that Application.StartupPath is that folder, and answers the
     /// manager's dialogs by the rules (see Dialogs), printing each as "dialog ...". Lines on standard
-    /// input act on the manager's form: "click field" clicks a menu item, "enabled field" prints it.
+    /// input act on the manager's forms: "click field" clicks a menu item of MainForm, "enabled field"
+    /// prints whether it is enabled, "set Form field value" fills a field of an open form and
+    /// "press Form button" clicks its button once it is enabled.
     /// </summary>
     static class Host
     {
@@ -23,7 +25,28 @@ namespace Tests
                 string line;
                 while ((line = Console.ReadLine()) != null)
                 {
-                    string[] command = line.Split(' ');
+                    string[] command = line.Split(new[] { ' ' }, 4);
+                    if (command[0] == "set" || command[0] == "press")
+                    {
+                        Form owner;
+                        while ((owner = Dialogs.Find(command[1])) == null)
+                            Thread.Sleep(100);
+                        Control control = (Control)Dialogs.Field(owner, command[2]);
+                        while (command[0] == "press" && !control.Enabled)
+                            Thread.Sleep(100);
+                        owner.BeginInvoke((MethodInvoker)delegate
+                        {
+                            if (command[0] == "press")
+                                ((Button)control).PerformClick();
+                            else if (control is CheckBox)
+                                ((CheckBox)control).Checked = bool.Parse(command[3]);
+                            else if (control is NumericUpDown)
+                                ((NumericUpDown)control).Value = int.Parse(command[3]);
+                            else
+                                control.Text = command.Length > 3 ? command[3] : "";
+                        });
+                        continue;
+                    }
                     Form form;
                     while ((form = Dialogs.Find("MainForm")) == null)
                         Thread.Sleep(100);
@@ -45,7 +68,7 @@ namespace Tests
         {
             lock (typeof(Host))
             {
-                Console.WriteLine(line);
+                Console.WriteLine(line.Replace("\r\n", " | "));
                 Console.Out.Flush();
             }
         }

@@ -45,10 +45,20 @@ namespace FTPLib
         {
             this.control = new TcpClient(this.server, this.port);
             this.reader = new StreamReader(this.control.GetStream(), Encoding.UTF8);
-            this.Expect(220);
-            if (this.Command("USER " + this.user, 230, 331) == 331)
-                this.Command("PASS " + this.password, 230);
-            this.Command("TYPE I", 200);
+            try
+            {
+                this.Expect(220);
+                if (this.Command("USER " + this.user, 230, 331) == 331)
+                    this.Command("PASS " + this.password, 230);
+                this.Command("TYPE I", 200);
+            }
+            catch
+            {
+                // A refused login leaves no connection.
+                this.control.Close();
+                this.control = null;
+                throw;
+            }
         }
 
         public void Disconnect()
