@@ -128,5 +128,37 @@ namespace Tests
                 Assert.True(Helpers.WaitGone(dir));
             }
         }
+
+        [Fact]
+        public void UninstallRemovesServersFilesAndShortcutOnlyWhenConfirmed()
+        {
+            string dir = Helpers.Installed("uninstall");
+            TrialFile(dir, 1);
+            File.WriteAllText(Helpers.Shortcut, "shortcut");
+            using (ManagerRun run = new ManagerRun(dir, "удалить программу?=No"))
+            {
+                Assert.True(Helpers.WaitUntil(() => run.Servers().Count == 3), "three servers run");
+                run.Send("click toolStripMenuItemUninstall");
+                run.WaitFor("dialog MessageBoxForm: Удаление: Вы действительно хотите удалить программу?");
+                System.Threading.Thread.Sleep(1000);
+                Assert.Equal(3, run.Servers().Count);
+                Assert.True(File.Exists(Path.Combine(dir, "Manager.exe")));
+                Assert.Equal("OK", Helpers.QuitManager());
+                run.WaitFor("exited");
+            }
+
+            using (ManagerRun run = new ManagerRun(dir, "удалить программу?=Yes", "UninstallForm=Leave"))
+            {
+                Assert.True(Helpers.WaitUntil(() => Helpers.Setting(dir, "BackupFilename") != null), "the first backup is made");
+                run.Send("click toolStripMenuItemUninstall");
+                run.WaitFor("dialog UninstallForm: Удаление");
+                run.WaitFor("dialog MessageBoxForm: Удаление: Программа успешно удалена");
+                Assert.True(run.Process.WaitForExit(20000));
+                Assert.True(Helpers.WaitGone(dir));
+                Assert.False(run.Has("ReviewForm"));
+                Assert.Empty(Directory.GetFileSystemEntries(dir));
+                Assert.False(File.Exists(Helpers.Shortcut));
+            }
+        }
     }
 }

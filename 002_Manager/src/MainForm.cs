@@ -603,6 +603,10 @@ namespace Manager
                     this.deleteSelf();
 
                 MessageBox.Show("Программа успешно удалена", "Удаление", MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1, MessageBoxOptions.ServiceNotification);
+
+                // Mono's Application.Exit from this worker thread leaves the modal UninstallForm's loop running.
+                if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                    Environment.Exit(0);
             }
 
             Application.Exit();
