@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading;
+using System.Windows.Forms;
 using Xunit;
 
 namespace Tests
@@ -98,6 +100,61 @@ namespace Tests
             });
             Assert.Contains("Не удается произвести необходимые настройки", settings.Seen.Single());
             Assert.False(File.Exists(Helpers.Shortcut) && File.ReadAllText(Helpers.Shortcut).Contains(dir));
+        }
+
+        [Fact]
+        public void BrowsePutsTheChosenFolderIntoTheBox()
+        {
+            using (Dialogs dialogs = new Dialogs())
+            {
+                JalvaTra.MainForm form = null;
+                Thread ui = new Thread(() =>
+                {
+                    form = new JalvaTra.MainForm();
+                    // The folder that the user picks in the dialog.
+                    ((FolderBrowserDialog)Dialogs.Field(form, "installFolderBrowserDialog")).SelectedPath = "/tmp";
+                    form.Shown += (s, e) => ((Button)Dialogs.Field(form, "buttonBrowse")).PerformClick();
+                    Application.Run(form);
+                });
+                ui.SetApartmentState(ApartmentState.STA);
+                ui.Start();
+                try
+                {
+                    dialogs.WaitFor("Browse For Folder");
+                    Assert.True(Helpers.WaitUntil(() => ((TextBox)Dialogs.Field(form, "textBoxInstallDir")).Text == "/tmp"));
+                }
+                finally
+                {
+                    form.Invoke((MethodInvoker)form.Close);
+                    ui.Join(10000);
+                }
+            }
+        }
+
+        [Fact]
+        public void ClosingDuringTheInstallAsksAndNoGoesOn()
+        {
+            string dir = Helpers.NewDir("closing");
+            bool asked = false;
+            try
+            {
+                Dialogs dialogs = Helpers.RunInstaller(dir, d =>
+                {
+                    Form form = Dialogs.Find("MainForm");
+                    if (!asked && form != null && !((Button)Dialogs.Field(form, "buttonInstall")).Enabled)
+                    {
+                        asked = true;
+                        form.BeginInvoke((MethodInvoker)form.Close);
+                    }
+                }, "прервать процесс установки?=No");
+                Assert.Equal("MessageBoxForm: Установка ObtaLia Pro: Вы действительно хотите прервать процесс установки?", dialogs.Seen[0]);
+                Assert.Contains(dialogs.Seen, d => d.Contains("Установка успешно завершена"));
+                Helpers.QuitManager();
+            }
+            finally
+            {
+                Helpers.KillIn(dir);
+            }
         }
     }
 }
