@@ -29,7 +29,7 @@ namespace Tests
 
         /// <summary>
         /// Runs the installer's MainForm as its Program.cs does, with the folder typed in, clicks
-        /// "Установить" and waits until the install ends: the form closed, or usable again.
+        /// "Установить" once the form is shown, and waits until the install ends: the form closed, or usable again.
         /// </summary>
         public static Dialogs RunInstaller(string dir, Action<string> duringInstall, params string[] rules)
         {
@@ -40,8 +40,9 @@ namespace Tests
             {
                 form = new JalvaTra.MainForm();
                 ((TextBox)Dialogs.Field(form, "textBoxInstallDir")).Text = dir;
-                form.Shown += (s, e) => ((Button)Dialogs.Field(form, "buttonInstall")).PerformClick();
+                form.Shown += (s, e) => form.BeginInvoke((MethodInvoker)((Button)Dialogs.Field(form, "buttonInstall")).PerformClick);
                 Application.Run(form);
+                form.Dispose();
                 closed = true;
             });
             ui.SetApartmentState(ApartmentState.STA);

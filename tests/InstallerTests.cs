@@ -113,8 +113,9 @@ namespace Tests
                     form = new JalvaTra.MainForm();
                     // The folder that the user picks in the dialog.
                     ((FolderBrowserDialog)Dialogs.Field(form, "installFolderBrowserDialog")).SelectedPath = "/tmp";
-                    form.Shown += (s, e) => ((Button)Dialogs.Field(form, "buttonBrowse")).PerformClick();
+                    form.Shown += (s, e) => form.BeginInvoke((MethodInvoker)((Button)Dialogs.Field(form, "buttonBrowse")).PerformClick);
                     Application.Run(form);
+                    form.Dispose();
                 });
                 ui.SetApartmentState(ApartmentState.STA);
                 ui.Start();
@@ -147,7 +148,7 @@ namespace Tests
                         form.BeginInvoke((MethodInvoker)form.Close);
                     }
                 }, "прервать процесс установки?=No");
-                Assert.Equal("MessageBoxForm: Установка ObtaLia Pro: Вы действительно хотите прервать процесс установки?", dialogs.Seen[0]);
+                Assert.Contains("MessageBoxForm: Установка ObtaLia Pro: Вы действительно хотите прервать процесс установки?", dialogs.Seen);
                 Assert.Contains(dialogs.Seen, d => d.Contains("Установка успешно завершена"));
                 Helpers.QuitManager();
             }

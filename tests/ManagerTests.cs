@@ -123,6 +123,9 @@ namespace Tests
                 run.Send("click toolStripMenuItemOpenCustomerArea");
                 run.WaitFor("dialog MessageBoxForm: : Apache не запущен.");
 
+                // The message box is answered first: Mono's Application.Exit from the pipe's thread
+                // can't end a modal loop.
+                System.Threading.Thread.Sleep(1000);
                 Assert.Equal("OK", Helpers.QuitManager());
                 run.WaitFor("exited");
                 Assert.True(Helpers.WaitGone(dir));
