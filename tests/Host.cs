@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -9,8 +10,10 @@ namespace Tests
     /// Manager.exe's own entry point, so that Application.StartupPath is that folder, and answers the
     /// manager's dialogs by the rules (see Dialogs), printing each as "dialog ...". Lines on standard
     /// input act on the manager's forms: "click field" clicks a menu item of MainForm, "enabled field"
-    /// prints whether it is enabled, "set Form field value" fills a field of an open form and
-    /// "press Form button" clicks its button once it is enabled.
+    /// prints whether it is enabled, "leftclick notifyIcon" raises the icon's MouseUp with the left
+    /// button as Mono's tray window does, "visible field" prints whether a control is shown, "set Form
+    /// field value" fills a field of an open form and "press Form button" clicks its button once it
+    /// is enabled.
     /// </summary>
     static class Host
     {
@@ -50,11 +53,15 @@ namespace Tests
                     Form form;
                     while ((form = Dialogs.Find("MainForm")) == null)
                         Thread.Sleep(100);
-                    ToolStripMenuItem item = (ToolStripMenuItem)Dialogs.Field(form, command[1]);
+                    object item = Dialogs.Field(form, command[1]);
                     if (command[0] == "click")
-                        form.BeginInvoke((MethodInvoker)item.PerformClick);
+                        form.BeginInvoke((MethodInvoker)((ToolStripMenuItem)item).PerformClick);
+                    else if (command[0] == "leftclick")
+                        form.BeginInvoke((MethodInvoker)(() => typeof(NotifyIcon).GetMethod("OnMouseUp", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(item, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0) })));
+                    else if (command[0] == "visible")
+                        form.BeginInvoke((MethodInvoker)(() => Print("visible " + command[1] + " " + ((Control)item).Visible)));
                     else
-                        Print("enabled " + command[1] + " " + item.Enabled);
+                        Print("enabled " + command[1] + " " + ((ToolStripItem)item).Enabled);
                 }
             });
             input.IsBackground = true;

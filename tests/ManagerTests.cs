@@ -91,7 +91,7 @@ namespace Tests
             WriteSettings(dir, "backup_old.zip", "admin");
             using (ManagerRun run = new ManagerRun(dir))
             {
-                Assert.True(Helpers.WaitUntil(() => Helpers.Setting(dir, "BackupFilename") != "backup_old.zip"));
+                Assert.True(Helpers.WaitUntil(() => !new[] { null, "backup_old.zip" }.Contains(Helpers.Setting(dir, "BackupFilename"))));
                 Assert.False(File.Exists(old));
                 Assert.True(File.Exists(Path.Combine(dir, "Shop", "backups", Helpers.Setting(dir, "BackupFilename"))));
                 Assert.False(run.Has("HelpForm"));
@@ -129,6 +129,46 @@ namespace Tests
                 Assert.Equal("OK", Helpers.QuitManager());
                 run.WaitFor("exited");
                 Assert.True(Helpers.WaitGone(dir));
+            }
+        }
+
+        [Fact]
+        public void StorefrontAndAdminAreaOpenInTheBrowserAtTheInstallsPort()
+        {
+            string dir = Helpers.Installed("browser");
+            TrialFile(dir, 1);
+            string bin = Path.Combine(dir, "browser");
+            string opened = Path.Combine(bin, "opened");
+            Directory.CreateDirectory(bin);
+            File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$@\" >> \"" + opened + "\"\n");
+            Process.Start("chmod", "+x \"" + Path.Combine(bin, "xdg-open") + "\"").WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", bin + ":" + Environment.GetEnvironmentVariable("PATH"));
+            string port = System.Text.RegularExpressions.Regex.Match(File.ReadAllText(Path.Combine(dir, "Apache2.2/conf/httpd.conf")), @"\nListen (\d+)").Groups[1].Value;
+            using (ManagerRun run = new ManagerRun(dir))
+            {
+                Assert.True(Helpers.WaitUntil(() => run.Servers().Count == 3), "three servers run");
+                run.Send("click toolStripMenuItemOpenAdminArea");
+                Assert.True(Helpers.WaitUntil(() => File.Exists(opened)), "xdg-open is started");
+                run.Send("click toolStripMenuItemOpenCustomerArea");
+                Assert.True(Helpers.WaitUntil(() => File.ReadAllLines(opened).Length == 2));
+                Assert.Equal(new[] { "http://localhost:" + port + "/admin/", "http://localhost:" + port }, File.ReadAllLines(opened));
+                Assert.Equal("OK", Helpers.QuitManager());
+                run.WaitFor("exited");
+            }
+        }
+
+        [Fact]
+        public void LeftClickOnTheTrayIconOpensTheMenu()
+        {
+            string dir = Helpers.Installed("tray");
+            TrialFile(dir, 1);
+            using (ManagerRun run = new ManagerRun(dir))
+            {
+                run.Send("leftclick notifyIcon");
+                run.Send("visible contextMenuStrip");
+                run.WaitFor("visible contextMenuStrip True");
+                run.Send("click toolStripMenuItemHelp");
+                run.WaitFor("dialog HelpForm: Справка");
             }
         }
 

@@ -99,7 +99,11 @@ namespace JalvaTra {
 
         private void linkLabel_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e) {
             // The label text is itself the address that gets opened.
-            Process.Start(linkLabel.Text);
+            // Mono can't open an address through the shell, and Windows' shell reads "www." as a web address.
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                Process.Start("xdg-open", "http://" + linkLabel.Text);
+            else
+                Process.Start(linkLabel.Text);
         }
 
         // Закрытие формы

@@ -694,7 +694,11 @@ namespace Manager
                 // A left click opens the same context menu as a right click, through NotifyIcon's
                 // non-public ShowContextMenu method called by reflection.
                 System.Reflection.MethodInfo mi = typeof(NotifyIcon).GetMethod("ShowContextMenu", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-                mi.Invoke(this.notifyIcon, null);
+                // Mono's NotifyIcon has no such method: the menu is shown where the right click shows it.
+                if (mi != null)
+                    mi.Invoke(this.notifyIcon, null);
+                else
+                    this.contextMenuStrip.Show(Control.MousePosition, ToolStripDropDownDirection.AboveLeft);
             }
         }
 
@@ -706,6 +710,9 @@ namespace Manager
             // The port comes from httpd.conf, or 1234 when no Listen line could be parsed.
             ProcessStartInfo psi = new ProcessStartInfo("http://localhost:"+this.nApachePort);
             psi.WindowStyle = ProcessWindowStyle.Maximized;
+            // Mono can't open an address through the shell: xdg-open hands it to the desktop's browser.
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                psi = new ProcessStartInfo("xdg-open", psi.FileName);
             Process.Start(psi);
         }
 
@@ -716,6 +723,8 @@ namespace Manager
 
             ProcessStartInfo psi = new ProcessStartInfo("http://localhost:" + this.nApachePort + "/admin/");
             psi.WindowStyle = ProcessWindowStyle.Maximized;
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                psi = new ProcessStartInfo("xdg-open", psi.FileName);
             Process.Start(psi);
         }
 
