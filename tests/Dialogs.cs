@@ -10,7 +10,8 @@ namespace Tests
     /// Answers the dialogs that the program under test shows in this process and records each as
     /// "Type: caption: text". A rule maps a part of that record to an answer: a DialogResult name,
     /// optionally followed by "|value" for each visible text box in tab order, or "Leave" to record
-    /// the dialog and let the program close it. Unmatched dialogs are answered OK.
+    /// the dialog and let the program close it. Unmatched dialogs are answered OK. A change of a
+    /// watched form's controls, or a dialog, that comes from another thread than its form's is recorded too.
     /// </summary>
     public class Dialogs : IDisposable
     {
@@ -66,10 +67,8 @@ namespace Tests
                     string record = form.GetType().Name + ": " + form.Text;
                     if (form.GetType().Name == "MessageBoxForm")
                         record += ": " + Field(form, "msgbox_text");
-                    lock (this.Seen)
-                        this.Seen.Add(record);
-                    if (this.Shown != null)
-                        this.Shown(record);
+                    this.Record(record);
+                    this.WatchThreads(form);
 
                     string answer = "OK";
                     foreach (string rule in this.rules)
@@ -88,6 +87,8 @@ namespace Tests
         {
             form.BeginInvoke((MethodInvoker)delegate
             {
+                if (form.Owner != null && form.Owner.InvokeRequired)
+                    this.Record("shown off its owner's thread: " + form.Text);
                 List<TextBox> boxes = new List<TextBox>();
                 Collect(form, boxes);
                 boxes.Sort((a, b) => a.TabIndex.CompareTo(b.TabIndex));
@@ -105,6 +106,29 @@ namespace Tests
                     boxes.Add((TextBox)control);
                 Collect(control, boxes);
             }
+        }
+
+        private void Record(string record)
+        {
+            lock (this.Seen)
+                this.Seen.Add(record);
+            if (this.Shown != null)
+                this.Shown(record);
+        }
+
+        public void WatchThreads(Control control)
+        {
+            EventHandler check = (s, e) =>
+            {
+                if (control.InvokeRequired)
+                    this.Record("changed off its form's thread: " + control.Name);
+            };
+            control.TextChanged += check;
+            control.EnabledChanged += check;
+            if (control is Form)
+                ((Form)control).FormClosing += (s, e) => check(s, e);
+            foreach (Control child in control.Controls)
+                this.WatchThreads(child);
         }
 
         /// <summary>Waits until a dialog whose record holds the text has been seen.</summary>

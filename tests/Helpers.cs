@@ -28,7 +28,7 @@ namespace Tests
         }
 
         /// <summary>
-        /// Runs the installer's MainForm as its Program.cs does, with the folder typed in, clicks
+        /// Runs the installer's MainForm as its Program.cs does, with the folder typed in, double-clicks
         /// "Установить" once the form is shown, and waits until the install ends: the form closed, or usable again.
         /// </summary>
         public static Dialogs RunInstaller(string dir, Action<string> duringInstall, params string[] rules)
@@ -40,7 +40,9 @@ namespace Tests
             {
                 form = new JalvaTra.MainForm();
                 ((TextBox)Dialogs.Field(form, "textBoxInstallDir")).Text = dir;
-                form.Shown += (s, e) => form.BeginInvoke((MethodInvoker)((Button)Dialogs.Field(form, "buttonInstall")).PerformClick);
+                dialogs.WatchThreads(form);
+                Button button = (Button)Dialogs.Field(form, "buttonInstall");
+                form.Shown += (s, e) => form.BeginInvoke((MethodInvoker)delegate { button.PerformClick(); button.PerformClick(); });
                 Application.Run(form);
                 form.Dispose();
                 closed = true;
@@ -81,7 +83,8 @@ namespace Tests
         {
             RunInstaller(dir, null);
             QuitManager();
-            WaitGone(dir);
+            // Mono's Application.Exit from the pipe's thread can't end the help window's modal loop.
+            KillIn(dir);
             File.Delete(Path.Combine(dir, "MySQL5\\time"));
             File.Delete(Path.Combine(dir, "settings.xml"));
         }

@@ -60,13 +60,17 @@ namespace Tests
         {
             string dir = Helpers.Installed("trial");
             TrialFile(dir, 40);
-            using (ManagerRun run = new ManagerRun(dir, "истекло=No"))
+            using (ManagerRun run = new ManagerRun(dir, "истекло=Yes"))
             {
                 run.WaitFor("dialog MessageBoxForm: ObtaLia Pro Test Manager: Время использования пробной версии ObtaLia Pro истекло.");
+                // The transfer offered needs the local version from settings.xml, which was never
+                // written: one message, no transfer form, and the manager goes on.
+                run.WaitFor("dialog MessageBoxForm: Ошибка: Не удается определить версию локального магазина");
                 run.Send("enabled toolStripMenuItemOpenCustomerArea");
                 run.WaitFor("enabled toolStripMenuItemOpenCustomerArea False");
                 Assert.Empty(run.Servers());
                 Assert.False(run.Has("TransForm"));
+                Assert.False(run.Has("Не найден файл резервной копии"));
 
                 // No server, no version: settings.xml was never written.
                 run.Send("click toolStripMenuItemShopVersion");

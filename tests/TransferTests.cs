@@ -113,6 +113,7 @@ namespace Tests
                 Assert.Equal(File.ReadAllBytes(Path.Combine(run.Dir, "Shop", "backups", backup)), File.ReadAllBytes(Path.Combine(remote.Shop, "backups", backup)));
                 Assert.Equal(File.ReadAllText(Path.Combine(run.Dir, "Shop", "data", "shop.sql")), File.ReadAllText(remote.Data));
                 Assert.False(run.Has("Ошибки"));
+                Assert.DoesNotContain(run.Lines, l => l.Contains("off its"));
             }
         }
 
@@ -142,6 +143,19 @@ namespace Tests
                 Assert.EndsWith("Ошибки: Не удается подключиться к FTP", attempt());
 
                 run.Send("set TransForm textBoxFTPPwd pass");
+                // An https address is asked over https: a TLS handshake record comes first.
+                TcpListener tls = new TcpListener(IPAddress.Loopback, 0);
+                tls.Start();
+                int first = -1;
+                System.Threading.Thread peer = new System.Threading.Thread(() => { using (TcpClient client = tls.AcceptTcpClient()) first = client.GetStream().ReadByte(); }) { IsBackground = true };
+                peer.Start();
+                run.Send("set TransForm textBoxRemoteShopAddress https://127.0.0.1:" + ((IPEndPoint)tls.LocalEndpoint).Port);
+                Assert.Contains("Не удается определить версию удаленного магазина.", attempt());
+                Assert.True(peer.Join(5000), "the https address is asked");
+                tls.Stop();
+                Assert.Equal(0x16, first);
+
+                run.Send("set TransForm textBoxRemoteShopAddress " + address);
                 run.Send("set TransForm textBoxAdminPwd admin");
                 Assert.EndsWith("Ошибки: Данные администратора удаленного магазина введены неверно.", attempt());
 

@@ -30,8 +30,15 @@ namespace JalvaTra {
             String installPath = textBoxInstallDir.Text;
 
             if (nManagerPID > 0) {
-                Process p = Process.GetProcessById(nManagerPID);
-                installPath = Path.GetDirectoryName(p.MainModule.FileName);
+                Process p;
+                try {
+                    p = Process.GetProcessById(nManagerPID);
+                    installPath = Path.GetDirectoryName(p.MainModule.FileName);
+                }
+                catch {
+                    // The manager quit while the question was open, so its folder is unknown.
+                    return false;
+                }
 
                 PipeClient.Client pipeClient = new PipeClient.Client();
                 pipeClient.PipeName = @"\\.\pipe\ObtaLia Pro test manager";
@@ -54,10 +61,12 @@ namespace JalvaTra {
                     // If Quit can't be delivered, nothing is deleted and the caller reports
                     // failure.
                     if (!bMessageSent) {
+                        p.Close();
                         return false;
                     }
                 }
                 else {
+                    p.Close();
                     return false;
                 }
 
@@ -88,9 +97,9 @@ namespace JalvaTra {
         // Нажатие кнопки "Установить"
 
         private void buttonInstall_Click(object sender, EventArgs e) {
-            // RunWorkerAsync throws on a busy worker; the button is disabled once an install
-            // starts.
-            if (buttonInstall.Enabled) {
+            // RunWorkerAsync throws on a busy worker, so a click before the worker has disabled the
+            // button, as the second of a quick double click, is ignored.
+            if (buttonInstall.Enabled && !installBgWorker.IsBusy) {
                 installBgWorker.RunWorkerAsync();
             }
         }
@@ -124,6 +133,8 @@ namespace JalvaTra {
             // later ones after showing its own message.
             Boolean bContinue = true;
 
+            // Reset before the spinner starts, which stops at once while it is set.
+            bInstallCompleted = false;
             try {
                 // The spinner worker may still be busy from an earlier run, so its exception is
                 // ignored.
@@ -131,13 +142,16 @@ namespace JalvaTra {
             }
             catch { }
 
-            bInstallCompleted = false;
-            buttonInstall.Enabled = false;
-            buttonBrowse.Enabled = false;
-            textBoxInstallDir.Enabled = false;
-            // The bar's Maximum is 5, and each of the five stages below adds one.
-            progressBar.Value = 0;
-            labelStatus.Text = "Проверка наличия предыдущей версии...";
+            // This runs on a pool thread: controls are changed and message boxes shown on the
+            // form's thread, through Invoke.
+            this.Invoke((MethodInvoker)delegate {
+                buttonInstall.Enabled = false;
+                buttonBrowse.Enabled = false;
+                textBoxInstallDir.Enabled = false;
+                // The bar's Maximum is 5, and each of the five stages below adds one.
+                progressBar.Value = 0;
+                labelStatus.Text = "Проверка наличия предыдущей версии...";
+            });
 
             // Проверка наличия предыдущей версии программы
 
@@ -158,17 +172,21 @@ namespace JalvaTra {
             // A running manager is removed from its own folder, which can differ from the chosen
             // one.
             if (nManagerPID > 0) {
-                if (MessageBox.Show(this, "Программа уже установлена. Хотите установить заново, удалив предыдущую версию?", "Установка", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes) {
-                    labelStatus.Text = "Удаление предыдущей версии...";
+                if ((DialogResult)this.Invoke(new Func<DialogResult>(() => MessageBox.Show(this, "Программа уже установлена. Хотите установить заново, удалив предыдущую версию?", "Установка", MessageBoxButtons.YesNo, MessageBoxIcon.Question))) == DialogResult.Yes) {
+                    this.Invoke((MethodInvoker)(() => labelStatus.Text = "Удаление предыдущей версии..."));
                     if (!DeletePrev(nManagerPID)) {
-                        labelStatus.Text = "Не удается удалить предыдущую версию";
-                        MessageBox.Show(this, labelStatus.Text, "Установка", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        this.Invoke((MethodInvoker)delegate {
+                            labelStatus.Text = "Не удается удалить предыдущую версию";
+                            MessageBox.Show(this, labelStatus.Text, "Установка", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        });
                         bContinue = false;
                     }
                 }
                 else {
-                    labelStatus.Text = "Все готово к установке";
-                    MessageBox.Show(this, "Во избежание конфликта версий закройте текущую уже установленную программу и запустите процесс установки еще раз.", "Установка", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    this.Invoke((MethodInvoker)delegate {
+                        labelStatus.Text = "Все готово к установке";
+                        MessageBox.Show(this, "Во избежание конфликта версий закройте текущую уже установленную программу и запустите процесс установки еще раз.", "Установка", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    });
                     bContinue = false;
                 }
             }
@@ -178,17 +196,21 @@ namespace JalvaTra {
             if (bContinue && Directory.Exists(textBoxInstallDir.Text) && 
                 Directory.GetFileSystemEntries(textBoxInstallDir.Text).Length > 0) {
 
-                if (MessageBox.Show(this, "Директория программы уже существует и не пуста. Возможно, программа уже устанавливалась ранее. Желаете удалить старую версию перед продолжением установки?", "Установка", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes) {
-                    labelStatus.Text = "Удаление предыдущей версии...";
+                if ((DialogResult)this.Invoke(new Func<DialogResult>(() => MessageBox.Show(this, "Директория программы уже существует и не пуста. Возможно, программа уже устанавливалась ранее. Желаете удалить старую версию перед продолжением установки?", "Установка", MessageBoxButtons.YesNo, MessageBoxIcon.Question))) == DialogResult.Yes) {
+                    this.Invoke((MethodInvoker)(() => labelStatus.Text = "Удаление предыдущей версии..."));
                     if (!DeletePrev(0)) {
-                        labelStatus.Text = "Не удается удалить предыдущую версию";
-                        MessageBox.Show(this, labelStatus.Text, "Установка", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        this.Invoke((MethodInvoker)delegate {
+                            labelStatus.Text = "Не удается удалить предыдущую версию";
+                            MessageBox.Show(this, labelStatus.Text, "Установка", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        });
                         bContinue = false;
                     }
                 }
                 else {
-                    labelStatus.Text = "Все готово к установке";
-                    MessageBox.Show(this, "Чтобы не установить программу поверх предыдущей версии, выберите другую директорию для установки.", "Установка", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    this.Invoke((MethodInvoker)delegate {
+                        labelStatus.Text = "Все готово к установке";
+                        MessageBox.Show(this, "Чтобы не установить программу поверх предыдущей версии, выберите другую директорию для установки.", "Установка", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+                    });
                     bContinue = false;
                 }
             }
@@ -197,13 +219,15 @@ namespace JalvaTra {
 
             if (bContinue) {
                 try {
-                    labelStatus.Text = "Создание директории установки...";
+                    this.Invoke((MethodInvoker)(() => labelStatus.Text = "Создание директории установки..."));
                     Directory.CreateDirectory(textBoxInstallDir.Text);
-                    progressBar.Increment(1);
+                    this.Invoke((MethodInvoker)(() => progressBar.Increment(1)));
                 }
                 catch {
-                    labelStatus.Text = "Не удается создать указанную директорию";
-                    MessageBox.Show(this, "Не удается создать указанную директорию. Возможно, помешала система защиты на Вашем компьютере. Разрешите установщику создавать директории. Если причина не в этом, попробуйте указать другую директорию.", "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    this.Invoke((MethodInvoker)delegate {
+                        labelStatus.Text = "Не удается создать указанную директорию";
+                        MessageBox.Show(this, "Не удается создать указанную директорию. Возможно, помешала система защиты на Вашем компьютере. Разрешите установщику создавать директории. Если причина не в этом, попробуйте указать другую директорию.", "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    });
                     bContinue = false;
                 }
             }
@@ -212,7 +236,7 @@ namespace JalvaTra {
 
             if (bContinue) {
                 try {
-                    labelStatus.Text = "Распаковывание файлов...";
+                    this.Invoke((MethodInvoker)(() => labelStatus.Text = "Распаковывание файлов..."));
                     // The archive, the unpacker and the manager come from embedded resources. Only
                     // Manager.exe stays after extraction.
                     String archivePath = Path.Combine(textBoxInstallDir.Text, "archive.rar");
@@ -262,11 +286,13 @@ namespace JalvaTra {
                     }
                     catch (IOException) { }
 
-                    progressBar.Increment(1);
+                    this.Invoke((MethodInvoker)(() => progressBar.Increment(1)));
                 }
                 catch {
-                    labelStatus.Text = "Не удается распаковать файлы";
-                    MessageBox.Show(this, "Не удается распаковать файлы. Возможно, помешала система защиты на Вашем компьютере. Разрешите установщику запускать программы. Если причина не в этом, попробуйте выбрать другую директорию для установки.", "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    this.Invoke((MethodInvoker)delegate {
+                        labelStatus.Text = "Не удается распаковать файлы";
+                        MessageBox.Show(this, "Не удается распаковать файлы. Возможно, помешала система защиты на Вашем компьютере. Разрешите установщику запускать программы. Если причина не в этом, попробуйте выбрать другую директорию для установки.", "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    });
                     bContinue = false;
                 }
             }
@@ -275,7 +301,7 @@ namespace JalvaTra {
 
             if (bContinue) {
                 try {
-                    labelStatus.Text = "Настройка путей и портов...";
+                    this.Invoke((MethodInvoker)(() => labelStatus.Text = "Настройка путей и портов..."));
 
                     // The config files get forward slashes, so C:\Shop becomes C:/Shop.
                     String installPath = textBoxInstallDir.Text.Replace('\\', '/');
@@ -374,11 +400,13 @@ namespace JalvaTra {
                     }
                     File.WriteAllLines(defsPath, listDefs.ToArray());
 
-                    progressBar.Increment(1);
+                    this.Invoke((MethodInvoker)(() => progressBar.Increment(1)));
                 }
                 catch {
-                    labelStatus.Text = "Не удается произвести необходимые настройки";
-                    MessageBox.Show(this, "Не удается произвести необходимые настройки. Возможно, помешала система защиты на Вашем компьютере. Разрешите установщику доступ к файлам.", "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    this.Invoke((MethodInvoker)delegate {
+                        labelStatus.Text = "Не удается произвести необходимые настройки";
+                        MessageBox.Show(this, "Не удается произвести необходимые настройки. Возможно, помешала система защиты на Вашем компьютере. Разрешите установщику доступ к файлам.", "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    });
                     bContinue = false;
                 }
             }
@@ -388,7 +416,7 @@ namespace JalvaTra {
             if (bContinue) {
                 // A failed shortcut is only reported. The install goes on and the step still
                 // counts on the bar.
-                labelStatus.Text = "Создание ярлыка на рабочем столе...";
+                this.Invoke((MethodInvoker)(() => labelStatus.Text = "Создание ярлыка на рабочем столе..."));
                 try {
                     Object shDesktop1 = "Desktop";
                     WshShell shell1 = new WshShell();
@@ -399,23 +427,27 @@ namespace JalvaTra {
                     shortcut1.Save();
                 }
                 catch {
-                    labelStatus.Text = "Не удается создать ярлык";
-                    MessageBox.Show(this, "Не удается создать ярлык на рабочем столе. Возможно, помешала система защиты на Вашем компьютере.", "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    this.Invoke((MethodInvoker)delegate {
+                        labelStatus.Text = "Не удается создать ярлык";
+                        MessageBox.Show(this, "Не удается создать ярлык на рабочем столе. Возможно, помешала система защиты на Вашем компьютере.", "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    });
                 }
-                progressBar.Increment(1);
+                this.Invoke((MethodInvoker)(() => progressBar.Increment(1)));
             }
 
             // Запуск 
 
             if (bContinue) {
-                labelStatus.Text = "Запуск программы-менеджера...";
+                this.Invoke((MethodInvoker)(() => labelStatus.Text = "Запуск программы-менеджера..."));
                 try {
                     Process.Start(Path.Combine(textBoxInstallDir.Text, "Manager.exe"));
-                    progressBar.Increment(1);
+                    this.Invoke((MethodInvoker)(() => progressBar.Increment(1)));
                 }
                 catch {
-                    labelStatus.Text = "Не удается запустить программу-менеджер";
-                    MessageBox.Show(this, "Не удается запустить программу-менеджер. Возможно, помешала система защиты на Вашем компьютере. Разрешите установщику запуск программ.", "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    this.Invoke((MethodInvoker)delegate {
+                        labelStatus.Text = "Не удается запустить программу-менеджер";
+                        MessageBox.Show(this, "Не удается запустить программу-менеджер. Возможно, помешала система защиты на Вашем компьютере. Разрешите установщику запуск программ.", "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    });
                     bContinue = false;
                 }
             }
@@ -425,19 +457,25 @@ namespace JalvaTra {
             if (bContinue) {
                 // This is set before Close so FormClosing doesn't ask for confirmation.
                 bInstallCompleted = true;
-                labelStatus.Text = "Установка завершена";
-                MessageBox.Show(this, "Установка успешно завершена. Запущена программа поддержки работы магазина, управлять которой Вы можете с помощью значка на панели задач. На рабочем столе создан ярлык для запуска этой программы. Удалить программу можно с помощью соответствующего пункта меню значка на панели задач.", "Установка", MessageBoxButtons.OK, MessageBoxIcon.Information);
-                this.Close();
+                this.Invoke((MethodInvoker)delegate {
+                    labelStatus.Text = "Установка завершена";
+                    MessageBox.Show(this, "Установка успешно завершена. Запущена программа поддержки работы магазина, управлять которой Вы можете с помощью значка на панели задач. На рабочем столе создан ярлык для запуска этой программы. Удалить программу можно с помощью соответствующего пункта меню значка на панели задач.", "Установка", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    this.Close();
+                });
+                // The form is closed: nothing below is left to re-enable.
+                return;
             }
 
-            // Also reached after a failure, which stops the spinner and lets the form close
-            // without a prompt.
+            // Reached after a failure, which stops the spinner and lets the form close without a
+            // prompt.
             bInstallCompleted = true;
 
             // Re-enabled so the user can pick another folder and try again.
-            buttonInstall.Enabled = true;
-            buttonBrowse.Enabled = true;
-            textBoxInstallDir.Enabled = true;
+            this.Invoke((MethodInvoker)delegate {
+                buttonInstall.Enabled = true;
+                buttonBrowse.Enabled = true;
+                textBoxInstallDir.Enabled = true;
+            });
         }
 
         // Основная рабочая функция для индикатора процесса в подписи
@@ -448,14 +486,14 @@ namespace JalvaTra {
             String strProgress = @"/-\|";
             Int32 idxProgress = 0;
             while (!bInstallCompleted) {
-                this.labelProgress.Text = strProgress[idxProgress].ToString();
+                this.Invoke((MethodInvoker)(() => this.labelProgress.Text = strProgress[idxProgress].ToString()));
                 idxProgress++;
                 if (idxProgress > 3) {
                     idxProgress = 0;
                 }
                 System.Threading.Thread.Sleep(500);
             }
-            this.labelProgress.Text = "";
+            this.Invoke((MethodInvoker)(() => this.labelProgress.Text = ""));
         }
     }
 }

@@ -299,6 +299,8 @@ namespace Manager
                 {
                     MessageBox.Show("Не удается запустить сервер Apache. Проверьте использование TCP-порта " + nApachePort + " - для успешного запуска сервера Apache этот порт должен быть свободен. Возможно также, что запуску помешала система защиты компьютера.", "ObtaLia Pro test manager", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     this.OnExit();
+                    // Application.Exit has no message loop to end before Application.Run.
+                    Environment.Exit(1);
                     return;
                 }
 
@@ -320,6 +322,7 @@ namespace Manager
                 {
                     MessageBox.Show("Не удается запустить MySQL-сервер. Возможно, TCP-порт, используемый MySQL-сервером, уже используется другой программой. Возможно также, что запуску помешала система защиты компьютера.", "ObtaLia Pro test manager", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     this.OnExit();
+                    Environment.Exit(1);
                     return;
                 }
 
@@ -404,6 +407,7 @@ namespace Manager
                 {
                     MessageBox.Show("Не удается запустить POP3-сервер и SMTP-сервер. Возможно, что запуску помешала система защиты компьютера.", "ObtaLia Pro test manager", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     this.OnExit();
+                    Environment.Exit(1);
                     return;
                 }
 
@@ -776,7 +780,9 @@ namespace Manager
             // The backup loop reads transForm from another thread to detect an open transfer, so
             // it is reset to null once the dialog closes.
             this.transForm = new TransForm();
-            this.transForm.ShowDialog();
+            // Without the local version or backup the constructor has closed, and so disposed, it.
+            if (!this.transForm.IsDisposed)
+                this.transForm.ShowDialog();
             this.transForm = null;
         }
 
@@ -808,6 +814,7 @@ namespace Manager
                     reviewForm.ShowDialog();
                 }
                 catch { }
+                ping.Dispose();
 
                 // The worker runs OnExit in uninstall mode while the modal dialog below stays on
                 // screen.

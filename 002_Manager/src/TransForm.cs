@@ -58,7 +58,7 @@ namespace Manager
                 this.Close();
             }
 
-            if ((this.backupFilename.Length == 0) || !File.Exists(Path.Combine("Shop", "backups", this.backupFilename)))
+            else if ((this.backupFilename.Length == 0) || !File.Exists(Path.Combine("Shop", "backups", this.backupFilename)))
             {
                 MessageBox.Show(this, "Не найден файл резервной копии данных локального магазина", "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 this.Close();
@@ -86,11 +86,16 @@ namespace Manager
             try
             {
                 ftp.OpenDownload(filename, localTempFilename, false);
+
+                // Завершение загрузки
+                while (ftp.DoDownload() > 0) { }
             }
             catch
             {
                 result = false;
             }
+
+            File.Delete(localTempFilename);
 
             return result;
         }
@@ -113,17 +118,21 @@ namespace Manager
 
         private void backgroundWorker_DoWork(object sender, DoWorkEventArgs e)
         {
-            this.buttonTransfer.Enabled = false;
-            textBoxRemoteShopAddress.Enabled = false;
-            textBoxAdminEMail.Enabled = false;
-            textBoxAdminPwd.Enabled = false;
-            textBoxFTPServer.Enabled = false;
-            numericUpDownFTPPort.Enabled = false;
-            textBoxFTPLogin.Enabled = false;
-            textBoxFTPPwd.Enabled = false;
-            checkBoxFTPPassive.Enabled = false;
-            this.progressBar.Value = 0;
-            this.labelStatus.Text = "";
+            // Элементы формы изменяются и сообщения показываются в потоке формы
+            this.Invoke((MethodInvoker)delegate
+            {
+                this.buttonTransfer.Enabled = false;
+                textBoxRemoteShopAddress.Enabled = false;
+                textBoxAdminEMail.Enabled = false;
+                textBoxAdminPwd.Enabled = false;
+                textBoxFTPServer.Enabled = false;
+                numericUpDownFTPPort.Enabled = false;
+                textBoxFTPLogin.Enabled = false;
+                textBoxFTPPwd.Enabled = false;
+                checkBoxFTPPassive.Enabled = false;
+                this.progressBar.Value = 0;
+                this.labelStatus.Text = "";
+            });
 
             List<string> errors = new List<string>();
 
@@ -161,7 +170,7 @@ namespace Manager
             // Корректировка адреса удаленного магазина
             string remoteShopAddress = textBoxRemoteShopAddress.Text.Trim();
 
-            if (!remoteShopAddress.StartsWith("http://", StringComparison.CurrentCultureIgnoreCase))
+            if (!remoteShopAddress.StartsWith("http://", StringComparison.CurrentCultureIgnoreCase) && !remoteShopAddress.StartsWith("https://", StringComparison.CurrentCultureIgnoreCase))
             {
                 remoteShopAddress = "http://" + remoteShopAddress.TrimEnd('/', '\\');
             }
@@ -192,7 +201,7 @@ namespace Manager
 
                 try
                 {
-                    this.labelStatus.Text = "Определение версии удаленного магазина...";
+                    this.Invoke((MethodInvoker)(() => this.labelStatus.Text = "Определение версии удаленного магазина..."));
 
                     // Получение страницы для определения версии удаленного магазина
                     HttpWebRequest request = (HttpWebRequest)WebRequest.Create(remoteShopAddress + "/?get_version");
@@ -208,7 +217,7 @@ namespace Manager
                     remoteShopVersion = m.Groups[1].Value;
 
                     // Переход дальше
-                    this.progressBar.PerformStep();
+                    this.Invoke((MethodInvoker)this.progressBar.PerformStep);
                 }
                 catch
                 {
@@ -227,7 +236,7 @@ namespace Manager
             {
                 try
                 {
-                    this.labelStatus.Text = "Проверка данных администратора...";
+                    this.Invoke((MethodInvoker)(() => this.labelStatus.Text = "Проверка данных администратора..."));
 
                     // Запрос проверки данных администратора
                     HttpWebRequest request = (HttpWebRequest)WebRequest.Create(remoteShopAddress + "/admin/modules/db_backup/extern.php?act=check_admin&email=" + adminEMail + "&password=" + adminPwd);
@@ -249,7 +258,7 @@ namespace Manager
                     remoteShopRootDir = m.Groups[1].Value;
 
                     // Переход дальше
-                    this.progressBar.PerformStep();
+                    this.Invoke((MethodInvoker)this.progressBar.PerformStep);
                 }
                 catch
                 {
@@ -265,7 +274,7 @@ namespace Manager
             // Определение директории магазина на FTP
             if (errors.Count == 0)
             {
-                this.labelStatus.Text = "Определение директории на FTP...";
+                this.Invoke((MethodInvoker)(() => this.labelStatus.Text = "Определение директории на FTP..."));
 
                 // Проверка корня FTP
                 if (ftpFileExists(ftp, "crc32.dat"))
@@ -317,14 +326,14 @@ namespace Manager
                 else
                 {
                     // Переход дальше
-                    this.progressBar.PerformStep();
+                    this.Invoke((MethodInvoker)this.progressBar.PerformStep);
                 }
             }
 
             // Проверка директорий на запись
             if (errors.Count == 0)
             {
-                this.labelStatus.Text = "Проверка директорий удаленного магазина...";
+                this.Invoke((MethodInvoker)(() => this.labelStatus.Text = "Проверка директорий удаленного магазина..."));
 
                 string[] dirs = new string[] { "check_backup_dir", "check_tmp_dir", "check_images_dir", "check_uploads_dir" };
                 string[] dirNames = new string[] { "backup", "tmp", "images", "uploads" };
@@ -352,7 +361,7 @@ namespace Manager
                         }
 
                         // Переход дальше
-                        this.progressBar.PerformStep();
+                        this.Invoke((MethodInvoker)this.progressBar.PerformStep);
                     }
                     catch (Exception ex)
                     {
@@ -411,7 +420,7 @@ namespace Manager
             // Копирование данных
             if (errors.Count == 0)
             {
-                this.labelStatus.Text = "Копирование данных...";
+                this.Invoke((MethodInvoker)(() => this.labelStatus.Text = "Копирование данных..."));
 
                 int defprogr = progressBar.Value;
                 bool uploadOk = false;
@@ -475,7 +484,7 @@ namespace Manager
                             // Проверка корректности нового значения
                             if (newValue > progressBar.Value)
                             {
-                                progressBar.Value = newValue;
+                                this.Invoke((MethodInvoker)(() => progressBar.Value = newValue));
                             }
                         }
 
@@ -506,10 +515,16 @@ namespace Manager
             }
             catch { }
 
+            // Окно закрыто с прерыванием процесса: импорт на удаленном магазине не начинается
+            if (this.backgroundWorker.CancellationPending)
+            {
+                return;
+            }
+
             // Восстановление данных
             if (errors.Count == 0)
             {
-                this.labelStatus.Text = "Импорт данных на удаленном магазине...";
+                this.Invoke((MethodInvoker)(() => this.labelStatus.Text = "Импорт данных на удаленном магазине..."));
 
                 bool restoreOk = true;
 
@@ -524,7 +539,7 @@ namespace Manager
                     HttpWebResponse response = (HttpWebResponse)request.GetResponse();
                     StreamReader reader = new StreamReader(response.GetResponseStream(), System.Text.Encoding.UTF8);
                     string result = reader.ReadToEnd();
-                    MessageBox.Show(result, "content");
+                    this.Invoke((MethodInvoker)(() => MessageBox.Show(result, "content")));
                     reader.Close();
                     response.Close();
 
@@ -533,11 +548,11 @@ namespace Manager
                     importFileName = m.Groups[1].Value;
 
                     // Переход дальше
-                    this.progressBar.PerformStep();
+                    this.Invoke((MethodInvoker)this.progressBar.PerformStep);
                 }
                 catch (Exception ex)
                 {
-                    MessageBox.Show(ex.Message, "1");
+                    this.Invoke((MethodInvoker)(() => MessageBox.Show(ex.Message, "1")));
                 }
 
                 if (importFileName.Length > 0)
@@ -578,7 +593,7 @@ namespace Manager
                     }
                     catch (Exception ex)
                     {
-                        MessageBox.Show(ex.Message, "2");
+                        this.Invoke((MethodInvoker)(() => MessageBox.Show(ex.Message, "2")));
                         restoreOk = false;
                     }
                 }
@@ -594,32 +609,35 @@ namespace Manager
                 else
                 {
                     // Переход дальше
-                    this.progressBar.PerformStep();
+                    this.Invoke((MethodInvoker)this.progressBar.PerformStep);
                 }
             }
 
-            if (errors.Count > 0)
+            this.Invoke((MethodInvoker)delegate
             {
-                this.labelStatus.Text = "Ошибка";
-                MessageBox.Show(this, String.Join("\r\n", errors.ToArray()), "Ошибки", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-            }
-            else
-            {
-                this.progressBar.Value = this.progressBar.Maximum;
-                this.labelStatus.Text = "Перенос успешно завершен";
-                MessageBox.Show(this, "Перенос данных успешно завершен! Не забудьте изменить почтовый адрес администратора удаленного магазина, а также почтовые адреса уведомлений в настройках удаленного магазина.", "Перенос завершен", MessageBoxButtons.OK, MessageBoxIcon.Information);
-                this.Close();
-            }
+                if (errors.Count > 0)
+                {
+                    this.labelStatus.Text = "Ошибка";
+                    MessageBox.Show(this, String.Join("\r\n", errors.ToArray()), "Ошибки", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                }
+                else
+                {
+                    this.progressBar.Value = this.progressBar.Maximum;
+                    this.labelStatus.Text = "Перенос успешно завершен";
+                    MessageBox.Show(this, "Перенос данных успешно завершен! Не забудьте изменить почтовый адрес администратора удаленного магазина, а также почтовые адреса уведомлений в настройках удаленного магазина.", "Перенос завершен", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    this.Close();
+                }
 
-            checkBoxFTPPassive.Enabled = true;
-            textBoxFTPPwd.Enabled = true;
-            textBoxFTPLogin.Enabled = true;
-            numericUpDownFTPPort.Enabled = true;
-            textBoxFTPServer.Enabled = true;
-            textBoxAdminPwd.Enabled = true;
-            textBoxAdminEMail.Enabled = true;
-            textBoxRemoteShopAddress.Enabled = true;
-            this.buttonTransfer.Enabled = true;
+                checkBoxFTPPassive.Enabled = true;
+                textBoxFTPPwd.Enabled = true;
+                textBoxFTPLogin.Enabled = true;
+                numericUpDownFTPPort.Enabled = true;
+                textBoxFTPServer.Enabled = true;
+                textBoxAdminPwd.Enabled = true;
+                textBoxAdminEMail.Enabled = true;
+                textBoxRemoteShopAddress.Enabled = true;
+                this.buttonTransfer.Enabled = true;
+            });
         }
     }
 }

@@ -79,15 +79,27 @@ namespace FTPLib
             this.Command("CWD " + dir, 250);
         }
 
-        /// <summary>Downloads the remote file into the local one; a missing remote file throws. Only whole files are fetched.</summary>
+        /// <summary>Starts fetching the remote file into the local one, a missing remote file throws; DoDownload receives it a part at a time. Only whole files are fetched.</summary>
         public void OpenDownload(string remoteFile, string localFile, bool resume)
         {
-            using (Stream stream = this.OpenData("RETR " + remoteFile))
-            using (FileStream local = File.Create(localFile))
+            this.data = this.OpenData("RETR " + remoteFile);
+            this.file = File.Create(localFile);
+        }
+
+        /// <summary>Receives the next part of the download and gives its size; 0 when the file is done.</summary>
+        public long DoDownload()
+        {
+            byte[] buffer = new byte[8192];
+            int count = this.data.Read(buffer, 0, buffer.Length);
+            if (count > 0)
             {
-                stream.CopyTo(local);
+                this.file.Write(buffer, 0, count);
+                return count;
             }
+            this.file.Close();
+            this.data.Close();
             this.Expect(226, 250);
+            return 0;
         }
 
         /// <summary>Starts sending the local file; DoUpload sends it a part at a time. Only whole files are sent.</summary>
