@@ -83,8 +83,7 @@ namespace Tests
         {
             RunInstaller(dir, null);
             QuitManager();
-            // Mono's Application.Exit from the pipe's thread can't end the help window's modal loop.
-            KillIn(dir);
+            WaitGone(dir);
             File.Delete(Path.Combine(dir, "MySQL5\\time"));
             File.Delete(Path.Combine(dir, "settings.xml"));
         }
