@@ -57,7 +57,6 @@ namespace Manager
                 MessageBox.Show(this, "Не удается определить версию локального магазина", "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 this.Close();
             }
-
             else if ((this.backupFilename.Length == 0) || !File.Exists(Path.Combine("Shop", "backups", this.backupFilename)))
             {
                 MessageBox.Show(this, "Не найден файл резервной копии данных локального магазина", "Ошибка", MessageBoxButtons.OK, MessageBoxIcon.Error);
