@@ -26,6 +26,7 @@ namespace Tests
             foreach (int id in Helpers.ProcessesIn(run.Dir))
                 if (Process.GetProcessById(id).ProcessName == name)
                     Process.GetProcessById(id).Kill();
+            Assert.True(Helpers.WaitUntil(() => !run.Servers().Contains(name)), name + " is gone");
         }
 
         [Fact]
