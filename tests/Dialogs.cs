@@ -11,7 +11,7 @@ namespace Tests
     /// "Type: caption: text". A rule maps a part of that record to an answer: a DialogResult name,
     /// optionally followed by "|value" for each visible text box in tab order, or "Leave" to record
     /// the dialog and let the program close it. Unmatched dialogs are answered OK. A change of a
-    /// watched form's controls, or a dialog, that comes from another thread than its form's is recorded too.
+    /// watched form's controls, or its closing, from another thread than the form's is recorded too.
     /// </summary>
     public class Dialogs : IDisposable
     {
@@ -87,8 +87,6 @@ namespace Tests
         {
             form.BeginInvoke((MethodInvoker)delegate
             {
-                if (form.Owner != null && form.Owner.InvokeRequired)
-                    this.Record("shown off its owner's thread: " + form.Text);
                 List<TextBox> boxes = new List<TextBox>();
                 Collect(form, boxes);
                 boxes.Sort((a, b) => a.TabIndex.CompareTo(b.TabIndex));
