@@ -322,9 +322,9 @@ namespace JalvaTra {
                             httpTcpListener.Start();
                         }
                         catch (SocketException sex) {
-                            // 10048 is the Winsock address-in-use code. Any other socket error
+                            // Only an address in use moves to the next port. Any other socket error
                             // ends the search and keeps the current port.
-                            if (sex.ErrorCode == 10048) {
+                            if (sex.SocketErrorCode == SocketError.AddressAlreadyInUse) {
                                 bAddrInUse = true;
                                 nHttpPort++;
                             }
@@ -351,7 +351,7 @@ namespace JalvaTra {
                             mysqlTcpListener.Start();
                         }
                         catch (SocketException sex) {
-                            if (sex.ErrorCode == 10048) {
+                            if (sex.SocketErrorCode == SocketError.AddressAlreadyInUse) {
                                 bAddrInUse = true;
                                 nMySqlPort++;
                             }
@@ -418,13 +418,13 @@ namespace JalvaTra {
                 // counts on the bar.
                 this.Invoke((MethodInvoker)(() => labelStatus.Text = "Создание ярлыка на рабочем столе..."));
                 try {
-                    Object shDesktop1 = "Desktop";
-                    WshShell shell1 = new WshShell();
-                    String shortcutPath1 = Path.Combine((String)shell1.SpecialFolders.Item(ref shDesktop1), "ObtaLia Pro - локальная пробная версия.lnk");
-                    IWshShortcut shortcut1 = (IWshShortcut)shell1.CreateShortcut(shortcutPath1);
-                    shortcut1.Description = "Ярлык для ObtaLia Test Manager";
-                    shortcut1.TargetPath = Path.Combine(textBoxInstallDir.Text, "Manager.exe");
-                    shortcut1.Save();
+                    Object shDesktop = "Desktop";
+                    WshShell shell = new WshShell();
+                    String shortcutPath = Path.Combine((String)shell.SpecialFolders.Item(ref shDesktop), "ObtaLia Pro - локальная пробная версия.lnk");
+                    IWshShortcut shortcut = (IWshShortcut)shell.CreateShortcut(shortcutPath);
+                    shortcut.Description = "Ярлык для ObtaLia Test Manager";
+                    shortcut.TargetPath = Path.Combine(textBoxInstallDir.Text, "Manager.exe");
+                    shortcut.Save();
                 }
                 catch {
                     this.Invoke((MethodInvoker)delegate {
