@@ -1,8 +1,5 @@
 using System;
-using System.Net.Sockets;
 using System.Windows.Forms;
-using IWshRuntimeLibrary;
-using JalvaTra.Properties;
 
 namespace JalvaTra {
     static class Program {
