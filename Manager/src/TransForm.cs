@@ -24,29 +24,29 @@ namespace Manager
             // Определение версии локального магазина и имени файла резервной копии
             try
             {
-                using (XmlTextReader XmlReader = new XmlTextReader("settings.xml"))
+                using (XmlTextReader reader = new XmlTextReader("settings.xml"))
                 {
                     // Чтение параметров
-                    while (XmlReader.Read())
+                    while (reader.Read())
                     {
-                        if (XmlReader.NodeType == XmlNodeType.Element)
+                        if (reader.NodeType == XmlNodeType.Element)
                         {
                             // Версия локального магазина
-                            if (XmlReader.Name == "ShopVersion")
+                            if (reader.Name == "ShopVersion")
                             {
-                                this.localShopVersion = XmlReader.ReadElementContentAsString();
+                                this.localShopVersion = reader.ReadElementContentAsString();
                             }
 
                             // Имя файла резервной копии
-                            if (XmlReader.Name == "BackupFilename")
+                            if (reader.Name == "BackupFilename")
                             {
-                                this.backupFilename = XmlReader.ReadElementContentAsString();
+                                this.backupFilename = reader.ReadElementContentAsString();
                             }
                         }
                     }
 
                     // Закрытие
-                    XmlReader.Close();
+                    reader.Close();
                 }
             }
             catch { }
@@ -437,24 +437,24 @@ namespace Manager
                             // Переопределение относительного имени файла
                             try
                             {
-                                using (XmlTextReader XmlReader = new XmlTextReader("settings.xml"))
+                                using (XmlTextReader reader = new XmlTextReader("settings.xml"))
                                 {
                                     // Чтение параметров
-                                    while (XmlReader.Read())
+                                    while (reader.Read())
                                     {
-                                        if (XmlReader.NodeType == XmlNodeType.Element)
+                                        if (reader.NodeType == XmlNodeType.Element)
                                         {
                                             // Имя файла резервной копии
-                                            if (XmlReader.Name == "BackupFilename")
+                                            if (reader.Name == "BackupFilename")
                                             {
-                                                this.backupFilename = XmlReader.ReadElementContentAsString();
+                                                this.backupFilename = reader.ReadElementContentAsString();
                                                 break;
                                             }
                                         }
                                     }
 
                                     // Закрытие
-                                    XmlReader.Close();
+                                    reader.Close();
                                 }
                             }
                             catch { }
