@@ -192,8 +192,8 @@ namespace Manager
             this.ShowInTaskbar = false;
             this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "ObtaLia Pro Test Manager";
-            this.Activated += new System.EventHandler(this.SettingsForm_Activated);
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.SettingsForm_FormClosing);
+            this.Activated += new System.EventHandler(this.MainForm_Activated);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.MainForm_FormClosing);
             this.contextMenuStrip.ResumeLayout(false);
             this.ResumeLayout(false);
 
@@ -340,9 +340,9 @@ namespace Manager
                 }
                 catch (SocketException exp)
                 {
-                    // 10048 is the Winsock "address already in use" code. Other socket errors,
+                    // Only "address already in use" counts. Other socket errors,
                     // such as a denied bind, are not reported as a busy port.
-                    if (exp.ErrorCode == 10048)
+                    if (exp.SocketErrorCode == SocketError.AddressAlreadyInUse)
                     {
                         smtpPortBusy = true;
                     }
@@ -364,7 +364,7 @@ namespace Manager
                 }
                 catch (SocketException exp)
                 {
-                    if (exp.ErrorCode == 10048)
+                    if (exp.SocketErrorCode == SocketError.AddressAlreadyInUse)
                     {
                         pop3PortBusy = true;
                     }
@@ -419,7 +419,7 @@ namespace Manager
                 // The reminder appears only in the last days, when 0 to 7 days remain.
                 if (period < 8)
                 {
-                    MessageBox.Show("Осталось дней до окончания пробного периода: " + period, "ObtaLia Test Manager", MessageBoxButtons.OK, MessageBoxIcon.Information);;
+                    MessageBox.Show("Осталось дней до окончания пробного периода: " + period, "ObtaLia Test Manager", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
             }
             else
@@ -628,37 +628,20 @@ namespace Manager
             string fileName = Path.GetRandomFileName() + ".bat";
             string path = Path.Combine(Environment.GetEnvironmentVariable("TMP"), fileName);
 
-            StreamWriter sw = new StreamWriter(path);
-            try
+            using (StreamWriter sw = new StreamWriter(path))
             {
                 sw.Write(cmd);
-                sw.Close();
-            }
-            finally
-            {
-                if (sw != null)
-                {
-                    ((IDisposable)sw).Dispose();
-                }
             }
 
 
-            Process noStart = new Process();
-            try
+            using (Process scriptProc = new Process())
             {
-                noStart.StartInfo.FileName = path;
-                noStart.StartInfo.CreateNoWindow = true;
-                noStart.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-                noStart.StartInfo.UseShellExecute = true;
-                noStart.Start();
-                noStart.PriorityClass = ProcessPriorityClass.Normal;
-            }
-            finally
-            {
-                if (noStart != null)
-                {
-                    ((IDisposable)noStart).Dispose();
-                }
+                scriptProc.StartInfo.FileName = path;
+                scriptProc.StartInfo.CreateNoWindow = true;
+                scriptProc.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+                scriptProc.StartInfo.UseShellExecute = true;
+                scriptProc.Start();
+                scriptProc.PriorityClass = ProcessPriorityClass.Normal;
             }
         }
 
@@ -679,7 +662,7 @@ namespace Manager
         /// The form starts off-screen at -1000,-1000 so its first activation does not flash. It is
         /// hidden once, then centred for any later Show.
         /// </summary>
-        private void SettingsForm_Activated(object sender, System.EventArgs e)
+        private void MainForm_Activated(object sender, System.EventArgs e)
         {
             if (this.bFirstTimeShow)
             {
@@ -834,7 +817,7 @@ namespace Manager
         /// Closing by the user only hides the form. Application.Exit and system shutdown still
         /// close it.
         /// </summary>
-        private void SettingsForm_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
+        private void MainForm_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
         {
             if (e.CloseReason == CloseReason.UserClosing)
             {
